@@ -1,0 +1,8 @@
+namespace EduUtils.Interface
+{
+    public enum DieState
+    {
+        FAIL = 0,
+        SUCCESS = 1
+    }
+}

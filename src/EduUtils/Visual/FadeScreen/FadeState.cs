@@ -1,0 +1,8 @@
+namespace EduUtils.Visual.FadeScreen
+{
+    public enum FadeState
+    {
+        INVISIBLE,
+        VISIBLE
+    }
+}
