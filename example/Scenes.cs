@@ -154,8 +154,8 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The game's object with what every minigame has: audio clips named after their fields, a LifeHUD with
-    /// 3 lives and the good effect prefab, a ParticleSystem of 1 s.
+    /// The game's object with what the minigames share: audio clips named after their fields, a LifeHUD with
+    /// 3 lives where the game has one, and the good effect prefab, a ParticleSystem of 1 s.
     /// </summary>
     private static T Game<T>() where T : MonoBehaviour
     {
@@ -164,8 +164,13 @@ public static class Scenes
         {
             field.SetValue(game, new AudioClip { name = field.Name });
         }
-        LifeHUD lives = Make<LifeHUD>("Lives", null, -7f, 4f);
-        lives.lifes = Placeholders(lives.transform, -7f, 4f, "Life0", "Life1", "Life2");
+        FieldInfo lifeHUD = typeof(T).GetField("lifeHUD");
+        if (lifeHUD != null)
+        {
+            LifeHUD lives = Make<LifeHUD>("Lives", null, -7f, 4f);
+            lives.lifes = Placeholders(lives.transform, -7f, 4f, "Life0", "Life1", "Life2");
+            lifeHUD.SetValue(game, lives);
+        }
         GameObject prefabs = Make("Prefabs", null, 0f, 0f);
         prefabs.SetActive(false);
         GameObject effect = Make("GoodEffect", prefabs.transform, 0f, 0f);
