@@ -34,7 +34,9 @@ public class EduUtilsTests
 
         Randomizer items = new Randomizer(new GameObject[2], false);
         Assert.Equal(new[] { 0, 1 }, new[] { items.getRandom(false), items.getRandom(false) }.OrderBy(n => n));
-        Assert.Throws<InvalidOperationException>(() => items.getRandom(false));
+        // Told not to reset: a number comes again and the rule stays exhausted.
+        Assert.InRange(items.getRandom(false), 0, 1);
+        Assert.False(items.randomRule.hasNumbersLeft());
     }
 
     [Fact]

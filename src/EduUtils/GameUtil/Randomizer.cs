@@ -36,7 +36,7 @@ namespace EduUtils.GameUtil
 
         /// <summary>
         /// Draws a number that is not blocked and blocks it. When none is left the rule is reset first,
-        /// unless this Randomizer or this call says not to.
+        /// unless this Randomizer or this call says not to: then any number of the range comes again.
         /// </summary>
         public int getRandom(bool autoReset = true)
         {
@@ -44,7 +44,7 @@ namespace EduUtils.GameUtil
             {
                 if (!autoReset || !this.autoReset)
                 {
-                    throw new InvalidOperationException("Every number from " + Min + " to " + Max + " is blocked.");
+                    return UnityEngine.Random.Range(Min, Max);
                 }
                 randomRule.Reset();
             }
