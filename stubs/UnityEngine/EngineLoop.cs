@@ -25,7 +25,9 @@ namespace UnityEngine
             frameCount++;
             Time.time = frameCount * FrameTime;
             Time.deltaTime = FrameTime;
-            foreach (Component c in Components())
+            // Components added during the frame get their first messages on the next one.
+            List<Component> all = Components();
+            foreach (Component c in all)
             {
                 if (!c.awoken && c.gameObject.activeInHierarchy)
                 {
@@ -33,7 +35,7 @@ namespace UnityEngine
                     Send(c, "Awake", null);
                 }
             }
-            foreach (Component c in Components())
+            foreach (Component c in all)
             {
                 if (c.awoken && !c.started && IsRunning(c))
                 {
@@ -41,14 +43,14 @@ namespace UnityEngine
                     Send(c, "Start", null);
                 }
             }
-            foreach (Component c in Components())
+            foreach (Component c in all)
             {
                 if (c.started && IsRunning(c))
                 {
                     Send(c, "Update", null);
                 }
             }
-            foreach (Component c in Components())
+            foreach (Component c in all)
             {
                 if (c is MonoBehaviour)
                 {
@@ -56,7 +58,7 @@ namespace UnityEngine
                 }
             }
             DOTween.Step(FrameTime);
-            CheckTriggers();
+            CheckTriggers(all);
         }
 
         public static void Run(float seconds)
@@ -153,10 +155,10 @@ namespace UnityEngine
             return c.gameObject.activeInHierarchy && (b == null || b.enabled);
         }
 
-        private static void CheckTriggers()
+        private static void CheckTriggers(List<Component> all)
         {
             List<Collider2D> colliders = new List<Collider2D>();
-            foreach (Component c in Components())
+            foreach (Component c in all)
             {
                 if (c is Collider2D && IsRunning(c))
                 {

@@ -11,7 +11,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return Instantiate(original, SourceObject(original).transform.position, SourceObject(original).transform.rotation);
+            Transform source = SourceObject(original).transform;
+            return Instantiate(original, source.position, source.rotation);
         }
 
         /// <summary>
