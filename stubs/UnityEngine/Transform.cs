@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Transform: place, turn and size in a parent/child hierarchy.
-// A child follows its parent's position and turn; the parent's scale is not applied to it.
+// A child moves and turns with its parent; its offset from the parent is not turned or scaled by it.
 using System.Collections.Generic;
 
 namespace UnityEngine
