@@ -122,7 +122,12 @@ public class ShapeMatcher : EduUtils.Interface.MainGameScript
 
             // Round n asks n+1 shapes, because asked counts finished rounds from 0. Round one asks
             // 1 shape and round four asks 4. Each pick must be a distinct box, so toAsk must not
-            // exceed boxes.Length.
+            // exceed boxes.Length. Where fewer boxes than this round asks hold no shape of last round,
+            // last round's shapes may be asked again.
+            if (Array.FindAll(boxes, os => !previousShapeIndexes.Contains((int) os.CurrentChildIndex)).Length <= asked)
+            {
+                previousShapeIndexes.Clear();
+            }
             for (int i = 0; i <= asked; i++)
             {
                 int index;
@@ -130,8 +135,7 @@ public class ShapeMatcher : EduUtils.Interface.MainGameScript
                 {
                     // Re-rolls while the box's shape was asked last round. Each getRandom(false)
                     // comes from boxRandom, which is only reset after the loop, so the boxes
-                    // picked within one round differ. If every remaining box holds a previous
-                    // shape, this loop does not end.
+                    // picked within one round differ, and enough boxes hold no previous shape.
                     index = boxRandom.getRandom(false);
                 } while (previousShapeIndexes.Contains((int) boxes[index].CurrentChildIndex));
 

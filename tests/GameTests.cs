@@ -197,10 +197,15 @@ public class GameTests
         return UnityEngine.Object.FindObjectsOfType<ObjectSequence>().Where(s => s.name == "Shape(Clone)").ToArray();
     }
 
-    [Fact]
-    public void ShapeMatcherMatchesEveryShapeInFourGrowingRounds()
+    [Theory]
+    [InlineData(7, 8)]
+    [InlineData(4, 4)]
+    public void ShapeMatcherMatchesEveryShapeInFourGrowingRounds(int boxCount, int shapeCount)
     {
         ShapeMatcher game = Scenes.ShapeMatcher();
+        // Four boxes over four shapes: each round's shapes are in the boxes again the next round.
+        game.boxes = game.boxes.Take(boxCount).ToArray();
+        game.boxes[0].children = game.boxes[0].children.Take(shapeCount).ToArray();
         Run("wait 0.1");
         for (int round = 1; round <= 4; round++)
         {
