@@ -131,7 +131,7 @@ public class ColorizeFlowerWater : MainGameScript
 		bottle.setCurrentChildIndex(1);
 		//go back to initial position
 		float actTime = timeCalc.calcTime(bottle.transform.position, bottleInitialPos);
-		Tweener tw = bottle.transform.DOMoveY(bottleInitialPos.y, actTime).SetEase(Ease.Linear).OnComplete(BottleDone);
+		bottle.transform.DOMoveY(bottleInitialPos.y, actTime).SetEase(Ease.Linear).OnComplete(BottleDone);
 	}
 
 	private void BottleDone()
@@ -230,7 +230,7 @@ public class ColorizeFlowerWater : MainGameScript
 		{
 			GameObject perfumeParticle = Instantiate(perfumeParticlePrefab, perfumeParticlePosition.position, Quaternion.identity);
 			float actTime = timeCalc.calcTime(perfumeParticle.transform.position, new Vector3(perfumeParticle.transform.position.x, waterSurfaceYPos));
-			Tween tw = perfumeParticle.transform.DOMoveY(waterSurfaceYPos, actTime * 2).SetEase(Ease.Linear).OnComplete(() => { DestroyParticle(perfumeParticle); });
+			perfumeParticle.transform.DOMoveY(waterSurfaceYPos, actTime * 2).SetEase(Ease.Linear).OnComplete(() => { DestroyParticle(perfumeParticle); });
 			yield return new WaitForSeconds(.2f);
 		}
 
@@ -242,7 +242,7 @@ public class ColorizeFlowerWater : MainGameScript
 
 		//got back to initial position
 		float actTime2 = timeCalc.calcTime(perfume.transform.position, perfumeInitialPos);
-		Tween tw2 = perfume.transform.DOMove(perfumeInitialPos, actTime2).SetEase(Ease.Linear).OnComplete(PerfumeDone);
+		perfume.transform.DOMove(perfumeInitialPos, actTime2).SetEase(Ease.Linear).OnComplete(PerfumeDone);
 	}
 
 	private void DestroyParticle(GameObject sParticle)

@@ -331,7 +331,7 @@ public class ShapeMatcher : EduUtils.Interface.MainGameScript
                 //Revert back the shape and the selected elements back
                 canClick = false;
                 usedBoxes.Add(selectedBox);
-                ParticleSystemCleaner goodParticlesSc = Instantiate(goodEffectPrefab, selectedShape.transform.position,
+                Instantiate(goodEffectPrefab, selectedShape.transform.position,
                     Quaternion.identity);
               
                 //Clean the "shape" and "box" parameters to none
