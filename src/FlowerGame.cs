@@ -213,7 +213,6 @@ public class FlowerGame : MainGameScript
 							{
 								canClick = true;
 							});
-						;
 					});
 			}
 			else
@@ -252,7 +251,6 @@ public class FlowerGame : MainGameScript
 			{
 				canClick = true;
 			});
-		;
 	}
 
 	//reset flower to a white state

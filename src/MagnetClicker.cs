@@ -195,7 +195,7 @@ public class MagnetClicker : MainGameScript
 
         // The item and all four belt segments move for the same duration, so the item appears to
         // ride the belt. The segments move 19.15 units each.
-        objectForMagnet.transform.DOMoveX(trashCollector.position.x, objectMoveSpeed).SetEase(Ease.Linear).OnComplete((ObjectMoveDone));
+        objectForMagnet.transform.DOMoveX(trashCollector.position.x, objectMoveSpeed).SetEase(Ease.Linear).OnComplete(ObjectMoveDone);
         movingBands[0].DOMoveX(movingBands[0].position.x + 19.15f, objectMoveSpeed).SetEase(Ease.Linear);
         movingBands2[0].DOMoveX(movingBands2[0].position.x + 19.15f, objectMoveSpeed).SetEase(Ease.Linear);
         movingBands[1].DOMoveX(movingBands[1].position.x + 19.15f, objectMoveSpeed).SetEase(Ease.Linear);

@@ -149,7 +149,7 @@ public class ShapeMatcher : EduUtils.Interface.MainGameScript
             previousShapeIndexes = new List<int>();
             foreach (int index in shapeIndexes)
             {
-                previousShapeIndexes.Add((int) index);
+                previousShapeIndexes.Add(index);
                 Debug.Log(index);
             }
 
