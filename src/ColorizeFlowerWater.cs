@@ -274,8 +274,8 @@ public class ColorizeFlowerWater : MainGameScript
 			flowerInGlassAnimator.Play("mov_idle_floare", 0);
 			//call the end sound and particles
 			sManager.Play(goodFXClip);
-			ParticleSystemCleaner go = Instantiate(goodEffectPrefab, flowerInGlassAnimator.transform.position, Quaternion.identity);
-			go.ParticleSystemDone+=EndGame;
+			ParticleSystemCleaner goodEffect = Instantiate(goodEffectPrefab, flowerInGlassAnimator.transform.position, Quaternion.identity);
+			goodEffect.ParticleSystemDone+=EndGame;
 		});
 	}
 

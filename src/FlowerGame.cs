@@ -153,8 +153,8 @@ public class FlowerGame : MainGameScript
 				Debug.Log("Good flower");
 				sManager.Play(goodFXClip);
 				//call good effect on flower completion
-				ParticleSystemCleaner go = Instantiate(goodEffectPrefab, bigFlower.transform.position, Quaternion.identity);
-				go.ParticleSystemDone+=GoodEffectDone;
+				ParticleSystemCleaner goodEffect = Instantiate(goodEffectPrefab, bigFlower.transform.position, Quaternion.identity);
+				goodEffect.ParticleSystemDone+=GoodEffectDone;
 			}
 			else
 			{
