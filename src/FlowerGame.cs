@@ -284,13 +284,13 @@ public class FlowerGame : MainGameScript
 
 		// Builds a second randomizer over the same range that blocks the sample's value, so decoy
 		// options never duplicate the correct one.
-		ObjectSequence[] stack2 = elements[currentStage];
+		ObjectSequence[] currentStack = elements[currentStage];
 		Randomizer rand = elementRandoms[currentStage];
 		Randomizer toRand = new Randomizer(rand.Min, rand.Max);
 		toRand.randomRule.addBlock(rand.randomRule.getLastBlock());
-		ObjectSequence good = stack2[goodElementRandom.getRandom()];
+		ObjectSequence good = currentStack[goodElementRandom.getRandom()];
 
-		foreach (ObjectSequence element in stack2)
+		foreach (ObjectSequence element in currentStack)
 		{
 			element.gameObject.SetActive(true);
 			if (element == good)

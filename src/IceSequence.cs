@@ -38,7 +38,7 @@ public class IceSequence : MainGameScript
 
     private Randomizer rndForm;
     private Randomizer rndColor;
-    private Randomizer rndForm2;
+    private Randomizer rndNarrowForm;
 
     private int currentGoodIce;
     private int currentShadowIndex;
@@ -88,7 +88,7 @@ public class IceSequence : MainGameScript
 
         // Narrower form pool used for the first questions: it leaves out the last three forms
         // (e.g. with 10 forms, only indices 0-6 are drawn).
-        rndForm2 = new Randomizer(0, forms[0].children.Length - 3);
+        rndNarrowForm = new Randomizer(0, forms[0].children.Length - 3);
 
         iceToClickInitialPositions = new Vector3[iceToClicks.Length];
         iceToClickInitialRotations = new Quaternion[iceToClicks.Length];
@@ -271,7 +271,7 @@ public class IceSequence : MainGameScript
 
         // The first four questions draw from the narrower pool; from question 5 on all forms are
         // used.
-        Randomizer rnd = asked < 5 ? rndForm2 : rndForm;
+        Randomizer rnd = asked < 5 ? rndNarrowForm : rndForm;
 
         // The pool is reset per question; if retries exhaust it, it is reset again so the loop can
         // keep drawing.
@@ -348,7 +348,7 @@ public class IceSequence : MainGameScript
             colorShuffle = Random.Range(0, 4);
         } while (colorShuffle == firstShuffle || colorShuffle == secondtShuffle);
 
-        Randomizer rnd = asked < 5 ? rndForm2 : rndForm;
+        Randomizer rnd = asked < 5 ? rndNarrowForm : rndForm;
 
         rnd.randomRule.Reset();
         for (int i = 0; i < formsToClick.Length; i++)
